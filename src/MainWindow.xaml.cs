@@ -28,22 +28,27 @@ internal class Calculator
         var azimuthTargetToSpotter = azimuthSpotterToCannon - azimuthSpotterToTarget; // γ
 
         // Law of cosines. The sign of γ and any full turns do not matter, since cos is even and
-        // periodic. Example: a = 3, b = 4, γ = 90° gives c = 5.
-        var distanceCannonToTarget = Math.Sqrt(Math.Pow(distanceSpotterToTarget, 2) + Math.Pow(distanceSpotterToCannon, 2) - 2 * distanceSpotterToTarget * distanceSpotterToCannon * Math.Cos(azimuthTargetToSpotter)); // c
+        // periodic. Example: a = 3, b = 4, γ = 90° gives c = 5. With the target on the cannon,
+        // rounding can leave the sum just below 0, where Sqrt gives NaN, so it is held at 0.
+        var distanceCannonToTarget = Math.Sqrt(Math.Max(0, Math.Pow(distanceSpotterToTarget, 2) + Math.Pow(distanceSpotterToCannon, 2) - 2 * distanceSpotterToTarget * distanceSpotterToCannon * Math.Cos(azimuthTargetToSpotter))); // c
 
         // Angle at the cannon, from the law of cosines solved for β. Acos returns a value in [0,
-        // π], so the side is chosen separately below.
-        var angleSpotterCannonTarget = Math.Acos((-Math.Pow(distanceSpotterToTarget, 2) + Math.Pow(distanceSpotterToCannon, 2) + Math.Pow(distanceCannonToTarget, 2)) / (2 * distanceSpotterToCannon * distanceCannonToTarget)); // β
+        // π], so the side is chosen separately below. When the three points lie on one line,
+        // rounding can push the ratio just past ±1, where Acos gives NaN, so it is clamped.
+        var angleSpotterCannonTarget = Math.Acos(Math.Clamp((-Math.Pow(distanceSpotterToTarget, 2) + Math.Pow(distanceSpotterToCannon, 2) + Math.Pow(distanceCannonToTarget, 2)) / (2 * distanceSpotterToCannon * distanceCannonToTarget), -1, 1)); // β
 
         // The cannon-to-spotter bearing is the spotter-to-cannon bearing plus or minus π. Turn
         // from it by β toward the target's side. The side follows the sign of γ, flipped when |γ|
-        // exceeds π because the bearing difference wrapped past north. Example: cannon at 0° and
+        // exceeds π because the bearing difference wrapped past north. A γ of 0 still turns, as β
+        // is π when the target lies beyond the cannon on the same bearing. Example: cannon at 0° and
         // 100 m, target at 90° and 100 m. Then γ = -90°, c = 141.4 m, β = 45°, and the result is
         // 180° - 45° = 135°.
-        var azimuthCannonToTarget = azimuthSpotterToCannon + (azimuthSpotterToCannon > Math.PI ? -Math.PI : Math.PI) + (Math.Abs(azimuthTargetToSpotter) > Math.PI ? -Math.Sign(azimuthTargetToSpotter) : Math.Sign(azimuthTargetToSpotter)) * angleSpotterCannonTarget; // a
+        var azimuthCannonToTarget = azimuthSpotterToCannon + (azimuthSpotterToCannon > Math.PI ? -Math.PI : Math.PI) + (Math.Abs(azimuthTargetToSpotter) > Math.PI ? -Math.Sign(azimuthTargetToSpotter) : Math.CopySign(1, azimuthTargetToSpotter)) * angleSpotterCannonTarget; // a
 
         DistanceCannonToTarget = distanceCannonToTarget;
-        AzimuthCannonToTarget = AngleToCircle(azimuthCannonToTarget);
+        // With the spotter at the cannon (b = 0), or the target on it (c = 0), β is 0/0. The
+        // spotter's own bearing to the target is then the answer.
+        AzimuthCannonToTarget = AngleToCircle(distanceSpotterToCannon == 0 || distanceCannonToTarget == 0 ? azimuthSpotterToTarget : azimuthCannonToTarget);
     }
 
     public static double ToDeg(double rad) => rad / Math.PI * 180;
