@@ -25,12 +25,12 @@ internal class Calculator
 
         // Angle at the spotter between the two rays. Both bearings are already in [0, 2π), so this
         // lies in (-2π, 2π).
-        var azimuthTargetToSpotter = azimuthSpotterToCannon - azimuthSpotterToTarget; // γ
+        var angleCannonSpotterTarget = azimuthSpotterToCannon - azimuthSpotterToTarget; // γ
 
         // Law of cosines. The sign of γ and any full turns do not matter, since cos is even and
         // periodic. Example: a = 3, b = 4, γ = 90° gives c = 5. With the target on the cannon,
         // rounding can leave the sum just below 0, where Sqrt gives NaN, so it is held at 0.
-        var distanceCannonToTarget = Math.Sqrt(Math.Max(0, Math.Pow(distanceSpotterToTarget, 2) + Math.Pow(distanceSpotterToCannon, 2) - 2 * distanceSpotterToTarget * distanceSpotterToCannon * Math.Cos(azimuthTargetToSpotter))); // c
+        var distanceCannonToTarget = Math.Sqrt(Math.Max(0, Math.Pow(distanceSpotterToTarget, 2) + Math.Pow(distanceSpotterToCannon, 2) - 2 * distanceSpotterToTarget * distanceSpotterToCannon * Math.Cos(angleCannonSpotterTarget))); // c
 
         // Angle at the cannon, from the law of cosines solved for β. Acos returns a value in [0,
         // π], so the side is chosen separately below. When the three points lie on one line,
@@ -43,7 +43,7 @@ internal class Calculator
         // is π when the target lies beyond the cannon on the same bearing. Example: cannon at 0° and
         // 100 m, target at 90° and 100 m. Then γ = -90°, c = 141.4 m, β = 45°, and the result is
         // 180° - 45° = 135°.
-        var azimuthCannonToTarget = azimuthSpotterToCannon + (azimuthSpotterToCannon > Math.PI ? -Math.PI : Math.PI) + (Math.Abs(azimuthTargetToSpotter) > Math.PI ? -Math.Sign(azimuthTargetToSpotter) : Math.CopySign(1, azimuthTargetToSpotter)) * angleSpotterCannonTarget; // a
+        var azimuthCannonToTarget = azimuthSpotterToCannon + (azimuthSpotterToCannon > Math.PI ? -Math.PI : Math.PI) + (Math.Abs(angleCannonSpotterTarget) > Math.PI ? -Math.Sign(angleCannonSpotterTarget) : Math.CopySign(1, angleCannonSpotterTarget)) * angleSpotterCannonTarget;
 
         DistanceCannonToTarget = distanceCannonToTarget;
         // With the spotter at the cannon (b = 0), or the target on it (c = 0), β is 0/0. The
