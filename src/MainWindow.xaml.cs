@@ -161,7 +161,7 @@ public partial class MainWindow
             if (!double.TryParse(this.txtSpotterToTargetDistance.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out var distanceToTarget))
             {
                 ResetResult();
-                return; ;
+                return;
             }
 
             if (!double.TryParse(this.txtSpotterToTargetAzimuth.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out var azimuthToTarget))
